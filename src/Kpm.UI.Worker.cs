@@ -56,7 +56,7 @@ namespace NorveVia.Kpm.UI.Worker
 
                         Trace.TraceInformation($"{nameof(IWorkerFacade)}.{nameof(RenderPdfPage)} completed");
 
-                        // The completion trace is written before encoding finishes returning, and
+                        // The completion trace is written before the bytes are returned, and
                         // is skipped if loading, rendering or saving throws.
                         return stream.ToArray();
                     }

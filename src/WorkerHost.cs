@@ -35,7 +35,7 @@ namespace NorveVia.Kpm.UI.Worker
 
             Trace.TraceInformation("Worker started");
 
-            // The host presumably answers requests on other threads, so the main thread blocks
+            // The host answers requests on other threads, so the main thread blocks
             // forever here; returning from Main would end the worker process.
             Thread.Sleep(Timeout.Infinite);
         }
